@@ -1,0 +1,8 @@
+/*
+ * An empty MonoBehaviour with no fields or callbacks.
+ */
+using UnityEngine;
+
+public class ChildCollider : MonoBehaviour {
+
+}
