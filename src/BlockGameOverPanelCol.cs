@@ -55,7 +55,7 @@ public class BlockGameOverPanelCol : MonoBehaviour {
 
     private void InitializeRankRow() {
 
-        List<welvabex.GameRankUserInfo> weekRankInfo = globalManager.dataManager.WeekRankInfo;
+        List<lygame.GameRankUserInfo> weekRankInfo = globalManager.dataManager.WeekRankInfo;
         if (weekRankInfo == null || weekRankInfo.Count == 0) {
             CreateOfflineUserRankItem();
             FillEmptyRankList(1);

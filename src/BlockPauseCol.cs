@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using EvriDor;
 using EvriDor.Managers;
-using welvabex;
+using lygame;
 
 public class BlockPauseCol : MonoBehaviour {
 

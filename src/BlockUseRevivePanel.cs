@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using EvriDor;
 using EvriDor.Managers;
 using EvriDor.Tools;
-using welvabex;
+using lygame;
 
 public class BlockUseRevivePanel : MonoBehaviour {
     Button btnRevive;
@@ -25,13 +25,13 @@ public class BlockUseRevivePanel : MonoBehaviour {
     private void BtnReviveClick() {
         SoundManager.Instance.PlaySfx(SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString());
 
-        if (WelvaBexRank.useSelfGoods(
+        if (LyGameRank.useSelfGoods(
 
             EvriDor.Tools.Tools.mode_id,
             1001,
             20,
             0)) {
-            txtDiamondCount.text = WelvaBexRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + "";
+            txtDiamondCount.text = LyGameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + "";
             BuildingBlockGameCol.isRevive = true;
             gameObject.SetActive(false);
         }

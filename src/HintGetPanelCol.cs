@@ -40,14 +40,14 @@ public class HintGetPanelCol : MonoBehaviour
     {
         WSingleton<SoundManager>.Instance.PlaySfx(EvriDor.Managers.SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString(), false);
         imglHintGetBg.SetActive(false);
-        if (welvabex.WelvaBexRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) >= consumeNum)
+        if (lygame.LyGameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) >= consumeNum)
         {
-            bool isSuccess = welvabex.WelvaBexRank.useSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, consumeNum, 0);
+            bool isSuccess = lygame.LyGameRank.useSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, consumeNum, 0);
             if (isSuccess)
             {
-                welvabex.WelvaBexRank.addSelfGoods(EvriDor.Tools.Tools.mode_id, 1002, 10, 0);
-                txtDiamondCount.text = welvabex.WelvaBexRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + string.Empty;
-                txtHintCount.text = welvabex.WelvaBexRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1002, 0) + string.Empty;
+                lygame.LyGameRank.addSelfGoods(EvriDor.Tools.Tools.mode_id, 1002, 10, 0);
+                txtDiamondCount.text = lygame.LyGameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + string.Empty;
+                txtHintCount.text = lygame.LyGameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1002, 0) + string.Empty;
                 StartCoroutine(ActiveTips(imgGetHintTrue));
             }
         }

@@ -33,7 +33,7 @@ public class PuasePanelCol : MonoBehaviour
         });
         btnMainScence.onClick.AddListener(delegate ()
         {
-            welvabex.LyAds.closeAd("banner");
+            lygame.LyAds.closeAd("banner");
             Time.timeScale = 1;
             WSingleton<SoundManager>.Instance.PlaySfx(EvriDor.Managers.SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString(), false);
             SceneManager.LoadScene("MainScence");

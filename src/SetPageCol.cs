@@ -34,8 +34,8 @@ public class SetPageCol : MonoBehaviour
         btnWoman.onClick.AddListener(BtnWomanClick);
         btnSure.onClick.AddListener(BtnSureClick);
 
-        sldMusic.value = WSingleton<DataManager>.Instance.GameData.musicVolume;
-        sldSoundEffect.value = WSingleton<DataManager>.Instance.GameData.sfxVolume;
+        sldMusic.value = (float)WSingleton<DataManager>.Instance.GameData.musicVolume;
+        sldSoundEffect.value = (float)WSingleton<DataManager>.Instance.GameData.sfxVolume;
 
 
 

@@ -42,22 +42,22 @@ public class SignInPanelCol : MonoBehaviour
     }
     void SetSignInfo()
     {
-        int lastAndCurrentIntervalSignDay = welvabex.GameSign.getLastAndCurrentIntervalSignDay(EvriDor.Tools.Tools.mode_id);
+        int lastAndCurrentIntervalSignDay = lygame.GameSign.getLastAndCurrentIntervalSignDay(EvriDor.Tools.Tools.mode_id);
         if (lastAndCurrentIntervalSignDay > 1)
         {
-            welvabex.GameSign.resetSignNum(EvriDor.Tools.Tools.mode_id);
+            lygame.GameSign.resetSignNum(EvriDor.Tools.Tools.mode_id);
         }
 
-        int signNum = welvabex.GameSign.getSignNum(EvriDor.Tools.Tools.mode_id);
+        int signNum = lygame.GameSign.getSignNum(EvriDor.Tools.Tools.mode_id);
         for (int i = 0; i < 7; i++)
         {
             Transform t_NeedSignData = signInDays.GetChild(i);
             Text signTips = t_NeedSignData.GetChild(0).GetComponent<Text>();
             signTips.text = string.Empty + DataSetter.Instance.signInDiamondRewards[i];
 
-            if (welvabex.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id) && signNum == 7)
+            if (lygame.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id) && signNum == 7)
             {
-                welvabex.GameSign.resetSignNum(EvriDor.Tools.Tools.mode_id);
+                lygame.GameSign.resetSignNum(EvriDor.Tools.Tools.mode_id);
             }
 
             else if (i < signNum)
@@ -85,7 +85,7 @@ public class SignInPanelCol : MonoBehaviour
     private void isActiveSignBtn()
     {
 
-        if (welvabex.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id))
+        if (lygame.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id))
         {
             btnSginInDay.interactable = true;
             gameObject.SetActive(true);
@@ -105,14 +105,14 @@ public class SignInPanelCol : MonoBehaviour
     {
         WSingleton<SoundManager>.Instance.PlaySfx(EvriDor.Managers.SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString(), false);
 
-        welvabex.GameSign.sign(EvriDor.Tools.Tools.mode_id, (int retCode) =>
+        lygame.GameSign.sign(EvriDor.Tools.Tools.mode_id, (int retCode) =>
         {
             Debug.Log(retCode);
             if (retCode == 0) //签到成功
             {
                 imgSignRedPot.SetActive(false);
                 btnSginInDay.interactable = false;
-                int signNum = welvabex.GameSign.getSignNum(EvriDor.Tools.Tools.mode_id);
+                int signNum = lygame.GameSign.getSignNum(EvriDor.Tools.Tools.mode_id);
 
                 signInDays.GetChild(signNum - 1).GetComponent<Image>().sprite = Resources.Load("Icons/sign_done", typeof(Sprite)) as Sprite;
                 signInDays.GetChild(signNum - 1).GetChild(0).gameObject.SetActive(false);
@@ -122,11 +122,11 @@ public class SignInPanelCol : MonoBehaviour
                     signInDays.GetChild(signNum).GetComponent<Image>().sprite = Resources.Load("Icons/sign_today", typeof(Sprite)) as Sprite;
                 }
                 StartCoroutine(SignTX(signNum));
-                print(welvabex.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id));
+                print(lygame.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id));
             }
             else if (retCode == -1) //签到已达到上限
             {
-                welvabex.LyGames.showToast("签到已达到上限");
+                lygame.LyGames.showToast("签到已达到上限");
             }
         });
     }
@@ -142,8 +142,8 @@ public class SignInPanelCol : MonoBehaviour
         
         Destroy(tx, 2.5f);
         yield return new WaitForSeconds(2f);
-        welvabex.WelvaBexRank.addSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, DataSetter.Instance.signInDiamondRewards[num - 1], 0);
-        txtGPDiamondCount.text = welvabex.WelvaBexRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + string.Empty;
+        lygame.LyGameRank.addSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, DataSetter.Instance.signInDiamondRewards[num - 1], 0);
+        txtGPDiamondCount.text = lygame.LyGameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, 0) + string.Empty;
         imgSignMask.SetActive(false);
 
         this.gameObject.SetActive(false);

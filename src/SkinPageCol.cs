@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvriDor.Managers;
 using EvriDor;
-using EvriDor.Data;
 
 public class SkinPageCol : MonoBehaviour
 {

@@ -3,10 +3,10 @@ using LitJson;
 using System.IO;
 using UnityEngine;
 using lygame;
-using Tools = EvriDor.Tools.Tools;
 
 namespace EvriDor.Managers
 {
+    using Tools = EvriDor.Tools.Tools;
     /// <summary>
     /// Singleton for data operations.
     /// </summary>
@@ -204,6 +204,12 @@ namespace EvriDor.Managers
             level_fail,
             level_win,
             pause
+        }
+
+        // 钻石的商品id
+        public enum DiamondIndex
+        {
+            DI_RESURGENCE = 1001
         }
 
 

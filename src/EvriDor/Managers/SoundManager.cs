@@ -175,7 +175,7 @@ namespace EvriDor.Managers
         /// <param name="sourceType">AudioSource type specifically used for this type</param>
         /// <param name="clipName">Clip from the AudioSource, you can find inside the Audio Manager > type of Audio Source</param>
         /// <param name="isLoop">The argument sets the loop or not for this clip</param>
-        public void PlaySfx(AudioSourceType sourceType, string clipName, bool isLoop)
+        public void PlaySfx(AudioSourceType sourceType, string clipName, bool isLoop = false)
         {
 
             AudioSource audioSource = sourceDict[sourceType.ToString()];

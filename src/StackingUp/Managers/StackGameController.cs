@@ -4,7 +4,6 @@ using EvriDor;
 using EvriDor.Managers;
 using StackingUp.Modules;
 using PathologicalGames;
-using BService;
 using EvriDor.Tools;
 using UnityEngine.SceneManagement;
 using lygame;
@@ -640,7 +639,7 @@ namespace StackingUp.Managers
                     SkinData.SkinUnlockType skinUnlockType = currentSkinDataList[i].skinUnlockType;
                     switch (skinUnlockType)
                     {
-                        case SkinData.SkinUnlockType.StackScore:
+                        case SkinData.SkinUnlockType.HighestScore:
                             if (dataManager.HighestScore_Stack >= currentSkinDataList[i].unlockConditionValue || currentScore >= currentSkinDataList[i].unlockConditionValue)
                             {
                                 dataManager.GameData.skinUnlockDict[currentSkinDataList[i].skinID] = true;

@@ -1,0 +1,206 @@
+// Stand-in for Unity's physics, kept plain: box colliders as axis-aligned boxes, rigidbodies that fall
+// and take forces, raycasts and overlap queries, and enter/exit messages when boxes start or stop overlapping.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        internal virtual (Vector3 min, Vector3 max) Box() => (transform.position, transform.position);
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody rb = t.GetComponent<Rigidbody>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        internal override (Vector3 min, Vector3 max) Box()
+        {
+            Vector3 s = transform.lossyScale;
+            Vector3 c = transform.TransformPoint(center);
+            Vector3 half = new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z)) / 2;
+            // A quarter turn swaps the box's x and z extents.
+            float yaw = transform.eulerAngles.y % 180f;
+            if (Math.Abs(yaw - 90f) < 45f) half = new Vector3(half.z, half.y, half.x);
+            return (c - half, c + half);
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public bool useGravity = true;
+        public float mass = 1f;
+        public Vector3 velocity;
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            float dt = Time.deltaTime > 0 ? Time.deltaTime : 0.02f;
+            velocity += mode switch
+            {
+                ForceMode.Force => force / mass * dt,
+                ForceMode.Acceleration => force * dt,
+                ForceMode.Impulse => force / mass,
+                _ => force
+            };
+        }
+
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 d = transform.position - explosionPosition;
+            float dist = d.magnitude;
+            if (explosionRadius > 0 && dist > explosionRadius) return;
+            float falloff = explosionRadius > 0 ? 1 - dist / explosionRadius : 1;
+            AddForce((dist > 0 ? d / dist : Vector3.up) * explosionForce * falloff, mode);
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public float distance;
+        public Collider collider;
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public Transform transform => collider.transform;
+        public GameObject gameObject => collider.gameObject;
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        const float Skin = 0.001f;
+        static readonly HashSet<(int, int)> touching = new HashSet<(int, int)>(), triggering = new HashSet<(int, int)>();
+
+        internal static void Reset() { touching.Clear(); triggering.Clear(); gravity = new Vector3(0, -9.81f, 0); }
+
+        static List<Collider> All() => EngineHost.SceneObjects().Where(g => g.activeInHierarchy)
+            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+        {
+            hitInfo = default;
+            Vector3 dir = direction.normalized;
+            float best = maxDistance;
+            bool hit = false;
+            foreach (Collider c in All())
+            {
+                var (min, max) = c.Box();
+                if (Inside(origin, min, max)) continue;
+                if (RayBox(origin, dir, min, max, out float t) && t <= best)
+                {
+                    best = t;
+                    hit = true;
+                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t };
+                }
+            }
+            return hit;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius) => All().Where(c =>
+        {
+            var (min, max) = c.Box();
+            Vector3 q = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
+            return (q - position).sqrMagnitude <= radius * radius;
+        }).ToArray();
+
+        static bool Inside(Vector3 p, Vector3 min, Vector3 max) => p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
+
+        static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
+        {
+            float tmin = 0, tmax = float.PositiveInfinity;
+            float[] oo = { o.x, o.y, o.z }, dd = { d.x, d.y, d.z }, mn = { min.x, min.y, min.z }, mx = { max.x, max.y, max.z };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(dd[i]) < 1e-8f)
+                {
+                    if (oo[i] < mn[i] || oo[i] > mx[i]) { t = 0; return false; }
+                    continue;
+                }
+                float a = (mn[i] - oo[i]) / dd[i], b = (mx[i] - oo[i]) / dd[i];
+                tmin = Math.Max(tmin, Math.Min(a, b));
+                tmax = Math.Min(tmax, Math.Max(a, b));
+            }
+            t = tmin;
+            return tmin <= tmax;
+        }
+
+        static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
+            a.min.x < b.max.x - Skin && b.min.x < a.max.x - Skin && a.min.y < b.max.y - Skin && b.min.y < a.max.y - Skin && a.min.z < b.max.z - Skin && b.min.z < a.max.z - Skin;
+
+        /// <summary>One physics step: bodies fall and move, then contacts that began or ended send their messages.</summary>
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in EngineHost.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            {
+                if (rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.transform.position += rb.velocity * dt;
+            }
+            List<Collider> all = All();
+            var boxes = all.Select(c => c.Box()).ToList();
+            var nowTouching = new HashSet<(int, int)>();
+            var nowTriggering = new HashSet<(int, int)>();
+            var enters = new List<(string, Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (a.gameObject == b.gameObject || !Overlap(boxes[i], boxes[j])) continue;
+                    Rigidbody ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
+                    if (ra == rbb && ra != null) continue;
+                    var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        if (ra == null && rbb == null) continue;
+                        nowTriggering.Add(key);
+                        if (!triggering.Contains(key)) enters.Add(("OnTriggerEnter", a, b));
+                    }
+                    else if ((ra != null && !ra.isKinematic) || (rbb != null && !rbb.isKinematic))
+                    {
+                        nowTouching.Add(key);
+                        if (!touching.Contains(key)) enters.Add(("OnCollisionEnter", a, b));
+                    }
+                }
+            }
+            var exits = triggering.Where(k => !nowTriggering.Contains(k)).ToList();
+            touching.Clear(); touching.UnionWith(nowTouching);
+            triggering.Clear(); triggering.UnionWith(nowTriggering);
+            foreach (var (message, a, b) in enters)
+            {
+                bool collision = message == "OnCollisionEnter";
+                if (!Object.IsDead(a) && !Object.IsDead(b)) EngineHost.SendToObject(a.gameObject, message, collision ? new Collision { collider = b } : (object)b);
+                if (!Object.IsDead(a) && !Object.IsDead(b)) EngineHost.SendToObject(b.gameObject, message, collision ? new Collision { collider = a } : (object)a);
+            }
+            foreach (var (ia, ib) in exits)
+            {
+                Collider a = all.FirstOrDefault(c => c.id == ia), b = all.FirstOrDefault(c => c.id == ib);
+                if (Object.IsDead(a) || Object.IsDead(b)) continue;
+                EngineHost.SendToObject(a.gameObject, "OnTriggerExit", b);
+                EngineHost.SendToObject(b.gameObject, "OnTriggerExit", a);
+            }
+        }
+    }
+}
