@@ -110,9 +110,9 @@ namespace PathologicalGames
 
         Transform NewInstance(string prefabName)
         {
-            GameObject go = (GameObject)Instantiate((Object)prefabs[prefabName].gameObject);
-            go.name = prefabName;
-            return go.transform;
+            Transform inst = Instantiate(prefabs[prefabName]);
+            inst.name = prefabName;
+            return inst;
         }
 
         Queue<Transform> Free(string prefabName)
