@@ -171,6 +171,7 @@ namespace StackingUp.Managers
 
             totalReviveTimes = DataSetter.Instance.reviveDiamondPrize_StackingUp.Length;
             currentReviveTimes = totalReviveTimes;
+            currentRevivePrize = DataSetter.Instance.reviveDiamondPrize_StackingUp[0];
             perfectSfxListLength = soundManager.GetClipListLength(SoundManager.Clips_StackingUp.PerfectFreeze.ToString());
         }
 
