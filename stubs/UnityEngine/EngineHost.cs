@@ -165,7 +165,7 @@ namespace UnityEngine
         static void Each(string message)
         {
             foreach (MonoBehaviour b in Live())
-                if (IsLive(b)) Send(b, message);
+                if (IsLive(b) && b.started) Send(b, message);
         }
 
         static MethodInfo Find(Type type, string name)
