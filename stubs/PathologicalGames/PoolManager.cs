@@ -66,11 +66,6 @@ namespace PathologicalGames
             return Spawn(prefab.name, null);
         }
 
-        public Transform Spawn(string prefabName)
-        {
-            return Spawn(prefabName, null);
-        }
-
         public Transform Spawn(string prefabName, Transform parent)
         {
             Transform prefab = prefabs[prefabName];

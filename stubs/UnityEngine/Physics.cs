@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Collider : Component
     {
         public bool enabled = true;
@@ -50,25 +48,19 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector3 velocity;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        // A force over one step.
+        public void AddForce(Vector3 force)
         {
-            float dt = Time.deltaTime > 0 ? Time.deltaTime : 0.02f;
-            velocity += mode switch
-            {
-                ForceMode.Force => force / mass * dt,
-                ForceMode.Acceleration => force * dt,
-                ForceMode.Impulse => force / mass,
-                _ => force
-            };
+            velocity += force / mass * (Time.deltaTime > 0 ? Time.deltaTime : 0.02f);
         }
 
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
             Vector3 d = transform.position - explosionPosition;
             float dist = d.magnitude;
             if (explosionRadius > 0 && dist > explosionRadius) return;
             float falloff = explosionRadius > 0 ? 1 - dist / explosionRadius : 1;
-            AddForce((dist > 0 ? d / dist : Vector3.up) * explosionForce * falloff, mode);
+            AddForce((dist > 0 ? d / dist : Vector3.up) * explosionForce * falloff);
         }
     }
 

@@ -14,16 +14,14 @@ namespace UnityEngine
         public static float smoothDeltaTime => deltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
-        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = 0; frameCount = 0; }
         internal static void Advance(float dt)
         {
             frameCount++;
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
         }
     }
 
@@ -34,7 +32,7 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
@@ -45,7 +43,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly bool[] down = new bool[3], up = new bool[3], held = new bool[3];
+        static readonly bool[] down = new bool[3], up = new bool[3];
         static readonly List<(bool press, Vector2 pos)> pendingPresses = new List<(bool, Vector2)>();
         static readonly List<Touch> pendingTouches = new List<Touch>(), touches = new List<Touch>();
         static readonly List<KeyCode> pendingKeys = new List<KeyCode>(), keys = new List<KeyCode>();
@@ -55,7 +53,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
-        public static bool GetMouseButton(int button) => held[button];
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 
         internal static void Press(Vector2 pos, bool press) => pendingPresses.Add((press, pos));
@@ -67,8 +64,8 @@ namespace UnityEngine
             foreach (var p in pendingPresses)
             {
                 mousePosition = p.pos;
-                if (p.press) { down[0] = true; held[0] = true; }
-                else { up[0] = true; held[0] = false; }
+                if (p.press) down[0] = true;
+                else up[0] = true;
             }
             pendingPresses.Clear();
             touches.AddRange(pendingTouches);
@@ -88,7 +85,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
-            Array.Clear(held, 0, 3);
             pendingPresses.Clear(); pendingTouches.Clear(); pendingKeys.Clear();
             mousePosition = Vector3.zero;
         }
@@ -100,7 +96,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1920;
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
+    public enum RuntimePlatform { Android }
 
     public static class Application
     {
@@ -176,9 +172,8 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class ParticleSystem : Component
