@@ -55,6 +55,8 @@ public abstract class StackScene : GameTest
         ui.gameOverUI = Panel<GameOverUI>("GameOverUI", t);
         ui.gameOverUI.restartButton = overRestartBtn = Add<Button>("Restart", ui.gameOverUI.transform);
         ui.gameOverUI.mainMenuButton = Add<Button>("MainMenu", ui.gameOverUI.transform);
+        ui.gameOverUI.scoreText = Add<Text>("Score", ui.gameOverUI.transform);
+        ui.gameOverUI.highestScoreText = Add<Text>("HighestScore", ui.gameOverUI.transform);
         ui.reviveUI = Panel<ReviveUI>("ReviveUI", t);
         ui.reviveUI.reviveButton = reviveBtn = Add<Button>("Revive", ui.reviveUI.transform);
         ui.reviveUI.giveUpButton = giveUpBtn = Add<Button>("GiveUp", ui.reviveUI.transform);
@@ -69,11 +71,12 @@ public abstract class StackScene : GameTest
         Add<StackGameController>("StackGameController");
     }
 
+    // An inactive panel of the scene: its OnEnable runs first when it opens.
     static T Panel<T>(string name, Transform parent) where T : Component
     {
-        T panel = Add<T>(name, parent);
-        panel.gameObject.SetActive(false);
-        return panel;
+        GameObject panel = Child(name, parent);
+        panel.SetActive(false);
+        return panel.AddComponent<T>();
     }
 
     protected static GameController.GameState State => GameController.Instance.CurGameState;

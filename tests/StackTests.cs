@@ -116,6 +116,8 @@ public class StackTests : StackScene
         EngineHost.Run(0.2f);
         Assert.True(ui.gameOverUI.gameObject.activeSelf);
         Assert.False(ui.scoreText.gameObject.activeSelf);
+        Assert.Equal("72", ui.gameOverUI.scoreText.text);
+        Assert.Equal("历史最高分 72", ui.gameOverUI.highestScoreText.text);
         EngineHost.Run(1f);
         Assert.False(missed.gameObject.activeSelf);
 

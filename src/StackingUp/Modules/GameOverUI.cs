@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using EvriDor;
 using EvriDor.Managers;
+using StackingUp.Managers;
 
 namespace StackingUp.Modules
 {
@@ -13,6 +14,19 @@ namespace StackingUp.Modules
     {
         public Button restartButton;
         public Button mainMenuButton;
+        public Text scoreText;
+        public Text highestScoreText;
+
+        //打开时显示本局分数和最高分
+        void OnEnable()
+        {
+            StackGameController gameController = WMonoSingleton<StackGameController>.Instance;
+            int score = gameController.GetCurrentScore();
+            int highestScore;
+            int.TryParse(gameController.LastHighestScore, out highestScore);
+            scoreText.text = score + "";
+            highestScoreText.text = string.Format("历史最高分 {0}", Mathf.Max(score, highestScore));
+        }
 
         void Start()
         {
