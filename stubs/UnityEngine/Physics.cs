@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics, kept plain: box colliders as axis-aligned boxes, rigidbodies that fall
+// Stand-in for Unity's physics, kept plain: box colliders as boxes turned with their transforms, rigidbodies that fall
 // and take forces, raycasts and overlap queries, and enter/exit messages when boxes start or stop overlapping.
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        internal virtual (Vector3 min, Vector3 max) Box() => (transform.position, transform.position);
+        internal virtual Box Box() => new Box(transform.position, Quaternion.identity, Vector3.zero);
         public Rigidbody attachedRigidbody
         {
             get
@@ -29,16 +29,31 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
-        internal override (Vector3 min, Vector3 max) Box()
+        internal override Box Box()
         {
             Vector3 s = transform.lossyScale;
-            Vector3 c = transform.TransformPoint(center);
             Vector3 half = new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z)) / 2;
-            // A quarter turn swaps the box's x and z extents.
-            float yaw = transform.eulerAngles.y % 180f;
-            if (Math.Abs(yaw - 90f) < 45f) half = new Vector3(half.z, half.y, half.x);
-            return (c - half, c + half);
+            return new Box(transform.TransformPoint(center), transform.rotation, half);
         }
+    }
+
+    /// <summary>A box in the world: its center, its three unit axes as its transform turns them, and its half sizes along them.</summary>
+    internal struct Box
+    {
+        public Vector3 center, half;
+        public Vector3[] axes;
+        public Box(Vector3 center, Quaternion rotation, Vector3 half)
+        {
+            this.center = center;
+            this.half = half;
+            axes = new[] { rotation * Vector3.right, rotation * Vector3.up, rotation * Vector3.forward };
+        }
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        // A world point in the box's own frame.
+        public Vector3 Local(Vector3 p) { Vector3 d = p - center; return new Vector3(Dot(d, axes[0]), Dot(d, axes[1]), Dot(d, axes[2])); }
+        public Vector3 LocalDir(Vector3 d) => new Vector3(Dot(d, axes[0]), Dot(d, axes[1]), Dot(d, axes[2]));
+        // Half the box's length along a unit axis.
+        public float Reach(Vector3 axis) => Math.Abs(Dot(axes[0], axis)) * half.x + Math.Abs(Dot(axes[1], axis)) * half.y + Math.Abs(Dot(axes[2], axis)) * half.z;
     }
 
     public class Rigidbody : Component
@@ -98,9 +113,10 @@ namespace UnityEngine
             bool hit = false;
             foreach (Collider c in All())
             {
-                var (min, max) = c.Box();
-                if (Inside(origin, min, max)) continue;
-                if (RayBox(origin, dir, min, max, out float t) && t <= best)
+                Box box = c.Box();
+                Vector3 o = box.Local(origin);
+                if (Inside(o, -box.half, box.half)) continue;
+                if (RayBox(o, box.LocalDir(dir), -box.half, box.half, out float t) && t <= best)
                 {
                     best = t;
                     hit = true;
@@ -112,9 +128,10 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) => All().Where(c =>
         {
-            var (min, max) = c.Box();
-            Vector3 q = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-            return (q - position).sqrMagnitude <= radius * radius;
+            Box box = c.Box();
+            Vector3 p = box.Local(position), h = box.half;
+            Vector3 q = new Vector3(Mathf.Clamp(p.x, -h.x, h.x), Mathf.Clamp(p.y, -h.y, h.y), Mathf.Clamp(p.z, -h.z, h.z));
+            return (q - p).sqrMagnitude <= radius * radius;
         }).ToArray();
 
         static bool Inside(Vector3 p, Vector3 min, Vector3 max) => p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
@@ -138,8 +155,19 @@ namespace UnityEngine
             return tmin <= tmax;
         }
 
-        static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
-            a.min.x < b.max.x - Skin && b.min.x < a.max.x - Skin && a.min.y < b.max.y - Skin && b.min.y < a.max.y - Skin && a.min.z < b.max.z - Skin && b.min.z < a.max.z - Skin;
+        // Two boxes overlap when no axis of either, nor a cross of one of each, parts them; boxes that only touch don't.
+        static bool Overlap(Box a, Box b)
+        {
+            if ((b.center - a.center).magnitude >= a.half.magnitude + b.half.magnitude) return false;
+            var tests = a.axes.Concat(b.axes).Concat(a.axes.SelectMany(x => b.axes.Select(y => Vector3.Cross(x, y)))).ToList();
+            foreach (Vector3 axis in tests)
+            {
+                if (axis.sqrMagnitude < 1e-6f) continue;
+                Vector3 n = axis.normalized;
+                if (Math.Abs(Box.Dot(b.center - a.center, n)) >= a.Reach(n) + b.Reach(n) - Skin) return false;
+            }
+            return true;
+        }
 
         /// <summary>One physics step: bodies fall and move, then contacts that began or ended send their messages.</summary>
         internal static void Step(float dt)
