@@ -43,10 +43,7 @@ public class MenuTests : MenuScene
 
         // 拖过一半：吸附到第二页，显示向左箭头
         StartPageScrollView view = O("StartPage").GetComponent<StartPageScrollView>();
-        view.OnBeginDrag(null);
-        Assert.False(O("toLeft").activeSelf);
-        O("StartPage").GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.7f;
-        view.OnEndDrag(null);
+        EngineHost.Drag(O("StartPage"), new Vector2(900, 960), new Vector2(300, 960));
         EngineHost.Run(3f);
         Assert.Equal(1f, O("StartPage").GetComponent<ScrollRect>().horizontalNormalizedPosition, 2);
         Assert.Equal(1, view.GetCurrPosIndex());

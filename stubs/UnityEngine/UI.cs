@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI), events (UnityEngine.Events) and drag interfaces (UnityEngine.EventSystems):
-// plain state holders; taps and drags come from EngineHost.
+// plain state holders; taps and drags come from EngineHost, and a ScrollRect follows a drag.
 using System;
 using System.Collections.Generic;
 
@@ -60,10 +60,26 @@ namespace UnityEngine.UI
         public float value;
     }
 
-    public class ScrollRect : Behaviour
+    /// <summary>Follows a horizontal drag: the finger's distance over the scrollable width (content less view;
+    /// one screen width where the scene sets no content), finger to the left toward the end, within 0..1.</summary>
+    public class ScrollRect : Behaviour, EventSystems.IBeginDragHandler, EventSystems.IDragHandler
     {
         public float horizontalNormalizedPosition;
         public float verticalNormalizedPosition;
+        public RectTransform content;
+        float startPosition, startX;
+
+        public void OnBeginDrag(EventSystems.PointerEventData eventData)
+        {
+            startPosition = horizontalNormalizedPosition;
+            startX = eventData.position.x;
+        }
+
+        public void OnDrag(EventSystems.PointerEventData eventData)
+        {
+            float width = content != null && transform is RectTransform view ? content.sizeDelta.x - view.sizeDelta.x : Screen.width;
+            if (width > 0) horizontalNormalizedPosition = Mathf.Clamp01(startPosition + (startX - eventData.position.x) / width);
+        }
     }
 }
 
