@@ -48,12 +48,11 @@ namespace UnityEngine
             this.half = half;
             axes = new[] { rotation * Vector3.right, rotation * Vector3.up, rotation * Vector3.forward };
         }
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        // A world point in the box's own frame.
-        public Vector3 Local(Vector3 p) { Vector3 d = p - center; return new Vector3(Dot(d, axes[0]), Dot(d, axes[1]), Dot(d, axes[2])); }
-        public Vector3 LocalDir(Vector3 d) => new Vector3(Dot(d, axes[0]), Dot(d, axes[1]), Dot(d, axes[2]));
+        // A world direction, or a world point, in the box's own frame.
+        public Vector3 LocalDir(Vector3 d) => new Vector3(Vector3.Dot(d, axes[0]), Vector3.Dot(d, axes[1]), Vector3.Dot(d, axes[2]));
+        public Vector3 Local(Vector3 p) => LocalDir(p - center);
         // Half the box's length along a unit axis.
-        public float Reach(Vector3 axis) => Math.Abs(Dot(axes[0], axis)) * half.x + Math.Abs(Dot(axes[1], axis)) * half.y + Math.Abs(Dot(axes[2], axis)) * half.z;
+        public float Reach(Vector3 axis) => Math.Abs(Vector3.Dot(axes[0], axis)) * half.x + Math.Abs(Vector3.Dot(axes[1], axis)) * half.y + Math.Abs(Vector3.Dot(axes[2], axis)) * half.z;
     }
 
     public class Rigidbody : Component
@@ -164,7 +163,7 @@ namespace UnityEngine
             {
                 if (axis.sqrMagnitude < 1e-6f) continue;
                 Vector3 n = axis.normalized;
-                if (Math.Abs(Box.Dot(b.center - a.center, n)) >= a.Reach(n) + b.Reach(n) - Skin) return false;
+                if (Math.Abs(Vector3.Dot(b.center - a.center, n)) >= a.Reach(n) + b.Reach(n) - Skin) return false;
             }
             return true;
         }
