@@ -94,7 +94,7 @@ public class BuildingBlockGameCol : MonoBehaviour {
     public static BuildingBlockGameCol Instance {                    //单例
         get {
             if (null == instance) {
-                instance = new BuildingBlockGameCol();
+                instance = FindObjectOfType<BuildingBlockGameCol>();
             }
             return instance;
         }
@@ -113,8 +113,7 @@ public class BuildingBlockGameCol : MonoBehaviour {
 
     /// <summary>
     /// Starts on a random color pair, then every 8 seconds begins a gradient change to the next
-    /// pair. After the last pair it wraps to 1, not 0, so pair 0 comes back only if it was the
-    /// random start. Example with 3 pairs starting at 0: 0, 1, 2, 1, 2, and so on.
+    /// pair. After the last pair it wraps to 0. Example with 3 pairs starting at 1: 1, 2, 0, 1, and so on.
     /// </summary>
     IEnumerator ChangeColorEnum()
     {
@@ -125,7 +124,7 @@ public class BuildingBlockGameCol : MonoBehaviour {
             yield return new WaitForSeconds(8f);
             colorIndex++;
             if (colorIndex >= BgColorStart.Length) {
-                colorIndex = 1;
+                colorIndex = 0;
             }
         }
     }

@@ -52,10 +52,10 @@ public class HelpPageCol : MonoBehaviour
         WSingleton<SoundManager>.Instance.PlaySfx(SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString());
         imgChooseBg.position = StackBtnPos.position;
 
-        imgGame.overrideSprite = Resources.Load("Icons/list_game1", typeof(Sprite)) as Sprite;
+        imgGame.overrideSprite = Resources.Load("Icons/list_game2", typeof(Sprite)) as Sprite;
 
-        txtStackHelp.SetActive(false);
-        txtBrickHelp.SetActive(true);
+        txtStackHelp.SetActive(true);
+        txtBrickHelp.SetActive(false);
         txtBlockHelp.SetActive(false);
     }
 
@@ -65,10 +65,10 @@ public class HelpPageCol : MonoBehaviour
 
         imgChooseBg.position = BrickBtnPos.position;
 
-        imgGame.overrideSprite = Resources.Load("Icons/list_game2", typeof(Sprite)) as Sprite;
+        imgGame.overrideSprite = Resources.Load("Icons/list_game1", typeof(Sprite)) as Sprite;
 
-        txtStackHelp.SetActive(true);
-        txtBrickHelp.SetActive(false);
+        txtStackHelp.SetActive(false);
+        txtBrickHelp.SetActive(true);
         txtBlockHelp.SetActive(false);
     }
 

@@ -31,7 +31,7 @@ public class MainPanelCol : MonoBehaviour
             colorIndex++;
             if (colorIndex >= WSingleton<DataSetter>.Instance.colorDataList.Count)
             {
-                colorIndex = 1;
+                colorIndex = 0;
             }
         }
     }
@@ -370,10 +370,16 @@ public class MainPanelCol : MonoBehaviour
         WWW targetFile = new WWW(url);
 
         yield return new WaitUntil(() => targetFile.isDone);
+        if (!string.IsNullOrEmpty(targetFile.error))
+        {
+            targetFile.Dispose();
+            yield break;
+        }
 
         Texture2D iconTexture = targetFile.texture;
         Sprite iconSprite = Sprite.Create(targetFile.texture, new Rect(0, 0, iconTexture.width, iconTexture.height),
             new Vector2(0.5f, 0.5f));
+        targetFile.Dispose();
         Image iconImage = button.GetComponent<Image>();
         iconImage.sprite = iconSprite;
         iconImage.SetNativeSize();

@@ -58,9 +58,10 @@ public class SignInPanelCol : MonoBehaviour
             if (lygame.GameSign.isNeedSign(EvriDor.Tools.Tools.mode_id) && signNum == 7)
             {
                 lygame.GameSign.resetSignNum(EvriDor.Tools.Tools.mode_id);
+                signNum = lygame.GameSign.getSignNum(EvriDor.Tools.Tools.mode_id);
             }
 
-            else if (i < signNum)
+            if (i < signNum)
             {
                 t_NeedSignData.GetComponent<Image>().sprite = Resources.Load("Icons/sign_done", typeof(Sprite)) as Sprite;
                 t_NeedSignData.GetChild(0).gameObject.SetActive(false);

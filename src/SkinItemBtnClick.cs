@@ -34,6 +34,7 @@ public class SkinItemBtnClick : MonoBehaviour
         btnMaskObj = transform.Find("btnMask").gameObject;
         btnMask = btnMaskObj.GetComponent<Button>();
         btnMask.onClick.AddListener(BtnMaskClick);
+        btnLockClose.onClick.RemoveAllListeners();  //各皮肤共用一个关闭按钮，只留一个监听
         btnLockClose.onClick.AddListener(CloseBtnClick);
 
         skinItemBtn = GetComponent<Button>();

@@ -5,12 +5,12 @@ public class TestScript : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        texture2D = new Texture2D(1080, 1920);
+        texture2D = new Texture2D(Screen.width, Screen.height);
     }
 
     void OnPostRender()
     {
-        texture2D.ReadPixels(new Rect(0, 0, 1080, 1920), 0, 0, false);
+        texture2D.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
     }
 
     void Update()

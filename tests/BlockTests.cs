@@ -24,6 +24,7 @@ public class BlockTests : BlockScene
     {
         Load();
         EngineHost.Frames(2);
+        Assert.Same(board.Find("game").GetComponent<BuildingBlockGameCol>(), BuildingBlockGameCol.Instance);
         GameObject[] group = Flying();
         Assert.InRange(group.Length, 3, 4);
         Assert.All(group, c => Assert.Contains(group, d => Vector3.Distance(c.transform.position, d.transform.position) is > .9f and < 1.1f));

@@ -36,7 +36,7 @@ public class MenuTests : MenuScene
         BgGradientCtrl bg = O("imgBg").GetComponent<BgGradientCtrl>();
         var colors = DataSetter.Instance.colorDataList;
         int i = colors.FindIndex(c => c.bgTopColor == bg.topColor);
-        Color next = colors[i + 1 < colors.Count ? i + 1 : 1].bgTopColor;
+        Color next = colors[(i + 1) % colors.Count].bgTopColor;
         EngineHost.Run(8.5f);
         Assert.True(bg.GetGradientUpdateStatus());
         Assert.True(Dist(bg.topColor, next) < Dist(colors[i].bgTopColor, next));
@@ -217,7 +217,7 @@ public class MenuTests : MenuScene
         Assert.True(O("txtBrickHelp").activeSelf);
         Assert.False(O("txtStackHelp").activeSelf);
         Image pic = O("imgHelpGame").GetComponent<Image>();
-        foreach (var (btn, txt, icon) in new[] { ("btnBlockHelp", "txtBlockHelp", 3), ("btnBrickHelp", "txtStackHelp", 2), ("btnStackHelp", "txtBrickHelp", 1) })
+        foreach (var (btn, txt, icon) in new[] { ("btnBlockHelp", "txtBlockHelp", 3), ("btnBrickHelp", "txtBrickHelp", 1), ("btnStackHelp", "txtStackHelp", 2) })
         {
             Tap(btn);
             foreach (string t in new[] { "txtStackHelp", "txtBrickHelp", "txtBlockHelp" }) Assert.Equal(t == txt, O(t).activeSelf);

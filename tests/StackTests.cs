@@ -131,6 +131,19 @@ public class StackTests : StackScene
         Assert.Equal(GameState.Playing, State);
         Assert.Equal(0, game.GetCurrentScore());
         Assert.Equal(1.5f, camHolder.position.y);
+
+        // The next launch, before the board answers: a lower round keeps the saved best
+        DataManager.SaveByJson();
+        SdkHost.Reset();
+        Object.Destroy(DataManager.Instance.gameObject);
+        EngineHost.Frame();
+        EngineHost.LoadScene("StackingUp");
+        EngineHost.Run(2.1f);
+        while (Slab.position.x > 0) EngineHost.Frame();
+        TapAt(0);
+        TapAt(3.9f);
+        Assert.Equal(2, StackingUp.Managers.StackGameController.Instance.GetCurrentScore());
+        Assert.Equal(72, DataManager.Instance.GameData.highestScore_Stack);
         NoScriptErrors();
     }
 

@@ -37,4 +37,15 @@ public class StartTests : GameTest
         Assert.True(loader != null);
         NoScriptErrors();
     }
+
+    [Fact]
+    public void OfflineBothRankBoardsAreAskedAgainOnceAMinute()
+    {
+        SdkHost.Offline = true;
+        EngineHost.RegisterScene("MainScence", () => { });
+        BehindCheck();
+        Assert.Equal(2, SdkHost.RankUpdates);
+        EngineHost.Run(181f, 1f);
+        Assert.Equal(8, SdkHost.RankUpdates);
+    }
 }

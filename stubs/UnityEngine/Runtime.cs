@@ -241,6 +241,8 @@ namespace UnityEngine
         public WWW(string url) { }
         public bool isDone => true;
         public Texture2D texture => new Texture2D(1, 1);
+        public string error => null;
+        public void Dispose() { }
     }
 }
 

@@ -104,7 +104,8 @@ namespace lygame
 
         public static void updateRankInfo(string rankId, string type, Action<int> callback)
         {
-            callback(0);
+            SdkHost.RankUpdates++;
+            callback(SdkHost.Offline ? -1 : 0);
         }
 
         // 周榜：只有本机玩家提交过的成绩

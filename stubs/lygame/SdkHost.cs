@@ -10,6 +10,8 @@ namespace lygame
         public static DateTime Today = DateTime.Today;
         public static bool Initialized;
         public static Action AwakenListener;
+        public static bool Offline;
+        public static int RankUpdates;
 
         internal static Dictionary<string, GameUserInfo> infos = new Dictionary<string, GameUserInfo>();
         internal static Dictionary<string, Dictionary<int, int>> goods = new Dictionary<string, Dictionary<int, int>>();
@@ -23,6 +25,8 @@ namespace lygame
             Today = DateTime.Today;
             Initialized = false;
             AwakenListener = null;
+            Offline = false;
+            RankUpdates = 0;
             infos.Clear();
             goods.Clear();
             scores.Clear();

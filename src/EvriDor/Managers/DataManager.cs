@@ -160,7 +160,7 @@ namespace EvriDor.Managers
                     isRight = IsAdsShow(AdsFailStartLevel, AdsFailInterLevel, FailAdsShowArr);
                     break;
                 case AdsType.level_win:
-                    isRight = IsAdsShow(AdsWinInterLevel, AdsWinInterLevel, WinAdsShowArr);
+                    isRight = IsAdsShow(AdsWinStartLevel, AdsWinInterLevel, WinAdsShowArr);
                     break;
                 case AdsType.pause:
                     isRight = IsAdsShow(AdsPauseStartLevel, AdsPauseInterLevel, PauseAdsShowArr);
@@ -246,7 +246,7 @@ namespace EvriDor.Managers
             }
             set
             {
-                if (value > highestScore_Stack)
+                if (value > GameData.highestScore_Stack)
                 {
                     highestScore_Stack = value;
                     GameData.highestScore_Stack = highestScore_Stack;

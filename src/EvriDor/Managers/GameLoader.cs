@@ -13,6 +13,7 @@ namespace EvriDor.Managers
     public class GameLoader : MonoBehaviour, IMsgReceiver, IMsgSender
     {
         GlobalManager globalManager;
+        bool isRankRetrying;    // 两个榜单失败时只等一次重试
         // Use this for initialization
         void Start()
         {
@@ -115,7 +116,13 @@ namespace EvriDor.Managers
 
         IEnumerator UpdateRankInfoDelay()
         {
+            if (isRankRetrying)
+            {
+                yield break;
+            }
+            isRankRetrying = true;
             yield return new WaitForSeconds(60);
+            isRankRetrying = false;
             InitRank();
         }
 
