@@ -2,6 +2,7 @@ using System.IO;
 using EvriDor;
 using EvriDor.Managers;
 using lygame;
+using StackingUp.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -142,7 +143,7 @@ public class StackTests : StackScene
         while (Slab.position.x > 0) EngineHost.Frame();
         TapAt(0);
         TapAt(3.9f);
-        Assert.Equal(2, StackingUp.Managers.StackGameController.Instance.GetCurrentScore());
+        Assert.Equal(2, StackGameController.Instance.GetCurrentScore());
         Assert.Equal(72, DataManager.Instance.GameData.highestScore_Stack);
         NoScriptErrors();
     }
