@@ -38,13 +38,13 @@ public class BlockPauseCol : MonoBehaviour {
 
     public void MaskLuoClick()
     {
-        LyAds.openAd("pause", new OpenAdResultCallback((bool isSuccess) =>
+        LyAds.openAd("pause", (bool isSuccess) =>
         {
             if (isSuccess)
             {
                 LyAnalytics.eventNum("count_els_pasue");
             }
-        }), null);
+        }, null);
         SoundManager.Instance.PlaySfx(SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString());
         BaseRotate.isLuo = false;
     }

@@ -318,10 +318,8 @@ namespace StackingUp.Managers
 
         bool FreezeStack()
         {
-            Rect currentRect;
-            Rect tempRect = new Rect(0, 0, baseStackScale.x, baseStackScale.z);
-            tempRect.center = new Vector2(currentStackCtrl.transform.position.x, currentStackCtrl.transform.position.z);
-            currentRect = tempRect;
+            Rect currentRect = new Rect(0, 0, baseStackScale.x, baseStackScale.z);
+            currentRect.center = new Vector2(currentStackCtrl.transform.position.x, currentStackCtrl.transform.position.z);
 
             if (!currentRect.Overlaps(lastStackRect))
             {
@@ -528,7 +526,7 @@ namespace StackingUp.Managers
         {
             Transform matchEffect = PoolManager.Pools["Particles"].Spawn(ParticleType.MatchEffect.ToString(), currentStackCtrl.transform);
             matchEffect.localPosition = new Vector3(0.0f, -baseStackScale.y, 0.0f);
-            matchEffect.localScale = new Vector3(currentStackCtrl.transform.localScale.x * 1.5f, currentStackCtrl.transform.localScale.z * 1.5f, matchEffect.transform.localScale.z);
+            matchEffect.localScale = new Vector3(currentStackCtrl.transform.localScale.x * 1.5f, currentStackCtrl.transform.localScale.z * 1.5f, matchEffect.localScale.z);
         }
 
         void PlayComboVfx()
@@ -890,10 +888,8 @@ namespace StackingUp.Managers
         {
             if (DataSetter.Instance.isAutoControl && !perfectFreezed)
             {
-                Rect currentRect;
-                Rect tempRect = new Rect(0, 0, baseStackScale.x, baseStackScale.z);
-                tempRect.center = new Vector2(currentStackCtrl.transform.position.x, currentStackCtrl.transform.position.z);
-                currentRect = tempRect;
+                Rect currentRect = new Rect(0, 0, baseStackScale.x, baseStackScale.z);
+                currentRect.center = new Vector2(currentStackCtrl.transform.position.x, currentStackCtrl.transform.position.z);
 
                 if (Vector2.Distance(currentRect.center, lastStackRect.center) < MatchPosErrorRange)
                 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using EvriDor;
 using EvriDor.Managers;
 using StackingUp.Managers;
-using GlobalManager = EvriDor.Managers.GlobalManager;
 using Tools = EvriDor.Tools.Tools;
 
 namespace StackingUp.Modules
@@ -96,7 +95,7 @@ namespace StackingUp.Modules
                 stackGameController = WMonoSingleton<StackGameController>.Instance;
             }
             stackGameController.BlowUpStacks();
-            soundManager.PlaySfx(global::EvriDor.Managers.SoundManager.AudioSourceType.BgMusic, global::EvriDor.Managers.SoundManager.Clips_StackingUp.Restart.ToString(), false);
+            soundManager.PlaySfx(SoundManager.AudioSourceType.BgMusic, SoundManager.Clips_StackingUp.Restart.ToString(), false);
         }
 
         public void UpdateDiamondNum()
@@ -173,7 +172,7 @@ namespace StackingUp.Modules
         /// </summary>
         public void DisplaySkinUnlockUI(string skinID)
         {
-            skinUnlockImage.sprite = global::EvriDor.WSingleton<global::EvriDor.Managers.ResourcesManager>.Instance.CreateSpriteObj("tip_" + skinID);
+            skinUnlockImage.sprite = WSingleton<ResourcesManager>.Instance.CreateSpriteObj("tip_" + skinID);
             Debug.Log("Displayed " + skinID + " unlocked.");
             StartCoroutine(DisplaySkinUnlockCoroutine());
         }
