@@ -188,7 +188,7 @@ public class BuildingBlockGameCol : MonoBehaviour {
     /// </summary>
     void FirstPlay()
     {
-        GameObject firstPlay = Instantiate(blockFirstPlayObj, transform) as GameObject;
+        Instantiate(blockFirstPlayObj, transform);
 
         for (int i = 1; i < 4; i++)
         {

@@ -39,7 +39,6 @@ public class SkinPageCol : MonoBehaviour
             childSkinBtn.GetComponent<Image>().sprite = Resources.Load("Icons/skin_" + dataSetter.skinDataList[i].skinID, typeof(Sprite)) as Sprite;
 
             GameObject btnMask = childSkinBtn.transform.Find("btnMask").gameObject;
-            Button btnMaskButton = btnMask.GetComponent<Button>();
 
             btnMask.GetComponent<Image>().sprite = Resources.Load("Icons/skin_"+ dataSetter.skinDataList[i].skinID + "Unlock", typeof(Sprite)) as Sprite;
 
@@ -52,7 +51,7 @@ public class SkinPageCol : MonoBehaviour
         }
 
         skinWait = Resources.Load("Prefabs/Birck/skinWait", typeof(GameObject)) as GameObject;
-        GameObject childWait = Instantiate(skinWait, skinGrids);
+        Instantiate(skinWait, skinGrids);
 
         imgLockTips.SetActive(false);
     }

@@ -21,7 +21,6 @@ public class TestScript : MonoBehaviour
     /// </summary>
     void GetPixelFromMouseInput()
     {
-        Vector3 mousePixelInput = Input.mousePosition;
         Color pixel = texture2D.GetPixel((int)Input.mousePosition.x, (int)Input.mousePosition.y);
         Debug.Log("Mouse pointed pixel: " + pixel);
     }
