@@ -78,7 +78,7 @@ public class BuildingBlockGameCol : MonoBehaviour {
 
     private int posID;      //生成的方块的索引值（所在球体的索引值）
     private int posid;      //用于第一个方块记录位置，保证相邻方块生成时可以得到方块旁边对应的球体的索引值
-    private int num;        //用于记录多个方块旋转后距离平台最近的方块数量，选取最近值旋转
+    private int bestTurn;   //用于记录多个方块旋转后距离平台最近的方块数量，选取最近值旋转
     public Color[] BgColorStart;          //老版本
     public Color[] BgColorEnd;            //老版本
     Transform spheresPos;
@@ -332,15 +332,14 @@ public class BuildingBlockGameCol : MonoBehaviour {
 
     /// <summary>
     /// Sums every falling cube's distance to pos for the current orientation and after each of
-    /// three further 90° turns around spheresPos. It stores in num which sum (1 to 4) was smallest,
+    /// three further 90° turns around spheresPos. It stores in bestTurn which sum (1 to 4) was smallest,
     /// and ties go to the earliest. The cubes end up turned 270° from where they started, and
     /// RandomPosWeis completes the turn.
     /// </summary>
     void RotateCubeFly()
     {
         GameObject[] CubeFlys = GameObject.FindGameObjectsWithTag("CubeFly");
-        // Holds the running minimum of the distance sums.
-        float posY = 0;
+        float minDistance = 0;
         float distance = 0;
         foreach (var cube in CubeFlys)
         {
@@ -357,11 +356,11 @@ public class BuildingBlockGameCol : MonoBehaviour {
         }
         if (distance < distance2)
         {
-            posY = distance;
+            minDistance = distance;
         }
         else
         {
-            posY = distance2;
+            minDistance = distance2;
         }
 
         float distance3 = 0;
@@ -371,9 +370,9 @@ public class BuildingBlockGameCol : MonoBehaviour {
             float ds = Vector3.Distance(cube.transform.position, pos.transform.position);
             distance3 += ds;
         }
-        if (distance3 < posY)
+        if (distance3 < minDistance)
         {
-            posY = distance3;
+            minDistance = distance3;
         }
 
         float distance4 = 0;
@@ -383,28 +382,28 @@ public class BuildingBlockGameCol : MonoBehaviour {
             float ds = Vector3.Distance(cube.transform.position, pos.transform.position);
             distance4 += ds;
         }
-        if (distance4 < posY)
+        if (distance4 < minDistance)
         {
-            posY = distance4;
+            minDistance = distance4;
         }
-        if (posY == distance)
+        if (minDistance == distance)
         {
-            num = 1;
+            bestTurn = 1;
             return;
         }
-        if (posY == distance2)
+        if (minDistance == distance2)
         {
-            num = 2;
+            bestTurn = 2;
             return;
         }
-        if (posY == distance3)
+        if (minDistance == distance3)
         {
-            num = 3;
+            bestTurn = 3;
             return;
         }
-        if (posY == distance4)
+        if (minDistance == distance4)
         {
-            num = 4;
+            bestTurn = 4;
             return;
         }
 
@@ -412,15 +411,15 @@ public class BuildingBlockGameCol : MonoBehaviour {
 
     /// <summary>
     /// After RotateCubeFly the group sits at 270°, and the extra angle brings the total to the
-    /// chosen orientation. Example: num 2 (best after one turn) adds 180 for 450°, which equals
-    /// 90°. num 1 adds 90 to return to 360°, the start, and num 4 adds 0 and stays at 270°.
+    /// chosen orientation. Example: bestTurn 2 (best after one turn) adds 180 for 450°, which equals
+    /// 90°. bestTurn 1 adds 90 to return to 360°, the start, and bestTurn 4 adds 0 and stays at 270°.
     /// </summary>
     void RandomPosWeis()
     {
         RotateCubeFly();
         GameObject[] CubeFlys = GameObject.FindGameObjectsWithTag("CubeFly");
         int angle = 0;
-        switch (num)
+        switch (bestTurn)
         {
             case 1:
                 angle = 90;

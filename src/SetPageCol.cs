@@ -113,8 +113,8 @@ public class SetPageCol : MonoBehaviour
             userInfo.head_id = 1 + "";
         }
         WSingleton<DataManager>.Instance.UserInfo = userInfo;
-        LyGameRank.submitUserInfo(EvriDor.Tools.Tools.mode_id,userInfo,delegate (int retcode0) {
-            if (retcode0 == 0)
+        LyGameRank.submitUserInfo(EvriDor.Tools.Tools.mode_id,userInfo,delegate (int retcode) {
+            if (retcode == 0)
             {
                 Debug.Log("submit USER INFO SUCCESS");
                 LyGames.showToast("更新成功");

@@ -37,9 +37,9 @@ namespace EvriDor.Managers
             set
             {
                 userInfo = value;
-                LyGameRank.submitUserInfo(Tools.mode_id, userInfo, (retcode0) =>
+                LyGameRank.submitUserInfo(Tools.mode_id, userInfo, (retcode) =>
                 {
-                    if (retcode0 == 0)
+                    if (retcode == 0)
                     {
                         Debug.Log("submit USER INFO SUCCESS\nUserInfo: User_id: " + userInfo.user_id + " User_name: " + userInfo.user_name + " Sex: " + userInfo.sex +
                             " Head_id: " + userInfo.head_id + " Score: " + userInfo.score + " Score_week: " + userInfo.score_week + " Diamonds: " + userInfo.goodses[1001]);

@@ -399,16 +399,16 @@ namespace StackingUp.Managers
             Vector3 tempStackScale = currentStackCtrl.GetStackScale();
             currentStackCtrl.SetStackScale(new Vector3(intersectRect.width, tempStackScale.y, intersectRect.height));
             currentStackCtrl.transform.position = new Vector3(intersectRect.center.x, currentStackCtrl.transform.position.y, intersectRect.center.y);
-            Rect outterRect = Rect.zero;
+            Rect intersectUvRect = Rect.zero;
             if (currentSkinData.clipUV)
             {
                 Debug.Log("IntersectRect: xMin = " + intersectRect.xMin + " xMax = " + intersectRect.xMax + " yMin = " + intersectRect.yMin + " yMax = " + intersectRect.yMax);
 
-                outterRect = intersectRect;
-                outterRect.position = new Vector2(outterRect.position.x + 1.5f, outterRect.position.y + 1.5f);
-                Debug.Log("IntersectRect after Pos reset: xMin = " + outterRect.xMin + " xMax = " + outterRect.xMax + " yMin = " + outterRect.yMin + " yMax = " + outterRect.yMax);
+                intersectUvRect = intersectRect;
+                intersectUvRect.position = new Vector2(intersectUvRect.position.x + 1.5f, intersectUvRect.position.y + 1.5f);
+                Debug.Log("IntersectRect after Pos reset: xMin = " + intersectUvRect.xMin + " xMax = " + intersectUvRect.xMax + " yMin = " + intersectUvRect.yMin + " yMax = " + intersectUvRect.yMax);
 
-                currentStackCtrl.SetUV(outterRect);
+                currentStackCtrl.SetUV(intersectUvRect);
             }
 
             Vector3 fragmentPos = currentStackCtrl.transform.position;
@@ -464,41 +464,41 @@ namespace StackingUp.Managers
                 {
                     Debug.Log("LastStackRect: xMin = " + lastStackRect.xMin + " xMax = " + lastStackRect.xMax + " yMin = " + lastStackRect.yMin + " yMax = " + lastStackRect.yMax);
 
-                    Rect intersectRect1 = lastStackRect;
-                    intersectRect1.position = new Vector2(intersectRect1.position.x + 1.5f, intersectRect1.position.y + 1.5f);
-                    Debug.Log("LastStackRect after Pos reset: xMin = " + intersectRect1.xMin + " xMax = " + intersectRect1.xMax + " yMin = " + intersectRect1.yMin + " yMax = " + intersectRect1.yMax);
+                    Rect lastUvRect = lastStackRect;
+                    lastUvRect.position = new Vector2(lastUvRect.position.x + 1.5f, lastUvRect.position.y + 1.5f);
+                    Debug.Log("LastStackRect after Pos reset: xMin = " + lastUvRect.xMin + " xMax = " + lastUvRect.xMax + " yMin = " + lastUvRect.yMin + " yMax = " + lastUvRect.yMax);
 
                     Rect nonIntersectRect = Rect.zero;
-                    if (outterRect.xMin > intersectRect1.xMin)
+                    if (intersectUvRect.xMin > lastUvRect.xMin)
                     {
-                        nonIntersectRect.xMin = intersectRect1.xMin;
-                        nonIntersectRect.xMax = outterRect.xMin;
+                        nonIntersectRect.xMin = lastUvRect.xMin;
+                        nonIntersectRect.xMax = intersectUvRect.xMin;
                     }
-                    else if (outterRect.xMax < intersectRect1.xMax)
+                    else if (intersectUvRect.xMax < lastUvRect.xMax)
                     {
-                        nonIntersectRect.xMin = outterRect.xMax;
-                        nonIntersectRect.xMax = intersectRect1.xMax;
+                        nonIntersectRect.xMin = intersectUvRect.xMax;
+                        nonIntersectRect.xMax = lastUvRect.xMax;
                     }
-                    else if (outterRect.center.x == intersectRect1.center.x)
+                    else if (intersectUvRect.center.x == lastUvRect.center.x)
                     {
-                        nonIntersectRect.xMin = outterRect.xMin;
-                        nonIntersectRect.xMax = outterRect.xMax;
+                        nonIntersectRect.xMin = intersectUvRect.xMin;
+                        nonIntersectRect.xMax = intersectUvRect.xMax;
                     }
 
-                    if (outterRect.yMin > intersectRect1.yMin)
+                    if (intersectUvRect.yMin > lastUvRect.yMin)
                     {
-                        nonIntersectRect.yMin = intersectRect1.yMin;
-                        nonIntersectRect.yMax = outterRect.yMin;
+                        nonIntersectRect.yMin = lastUvRect.yMin;
+                        nonIntersectRect.yMax = intersectUvRect.yMin;
                     }
-                    else if (outterRect.yMax < intersectRect1.yMax)
+                    else if (intersectUvRect.yMax < lastUvRect.yMax)
                     {
-                        nonIntersectRect.yMin = outterRect.yMax;
-                        nonIntersectRect.yMax = intersectRect1.yMax;
+                        nonIntersectRect.yMin = intersectUvRect.yMax;
+                        nonIntersectRect.yMax = lastUvRect.yMax;
                     }
-                    else if (outterRect.center.y == intersectRect1.center.y)
+                    else if (intersectUvRect.center.y == lastUvRect.center.y)
                     {
-                        nonIntersectRect.yMin = outterRect.yMin;
-                        nonIntersectRect.yMax = outterRect.yMax;
+                        nonIntersectRect.yMin = intersectUvRect.yMin;
+                        nonIntersectRect.yMax = intersectUvRect.yMax;
                     }
                     fragmentStackCtrl.SetUV(nonIntersectRect);
                     Debug.Log("NonIntersectRect: xMin = " + nonIntersectRect.xMin + " xMax = " + nonIntersectRect.xMax + " yMin = " + nonIntersectRect.yMin + " yMax = " + nonIntersectRect.yMax);
@@ -513,13 +513,13 @@ namespace StackingUp.Managers
 
         void PlayPerfectFreezeSfx()
         {
-            int i = (comboCount - 1) % perfectSfxListLength;
-            int j = ((comboCount - 1) / perfectSfxListLength);
-            if (j > 3)
+            int clipIndex = (comboCount - 1) % perfectSfxListLength;
+            int pitchLevel = (comboCount - 1) / perfectSfxListLength;
+            if (pitchLevel > 3)
             {
-                j = 3;
+                pitchLevel = 3;
             }
-            soundManager.PlaySfx(SoundManager.AudioSourceType.StackingUp_Freeze, SoundManager.Clips_StackingUp.PerfectFreeze.ToString(), i, Mathf.Pow(2, j));
+            soundManager.PlaySfx(SoundManager.AudioSourceType.StackingUp_Freeze, SoundManager.Clips_StackingUp.PerfectFreeze.ToString(), clipIndex, Mathf.Pow(2, pitchLevel));
         }
 
         void PlayPerfectFreezeVfx()
