@@ -91,7 +91,7 @@ public class CubeCol : MonoBehaviour {
             //置入父节点，下落开关设置为false
             foreach (var item in objs)
             {
-                item.transform.SetParent(bases.transform);
+                item.transform.SetParent(bases);
                 item.GetComponent<CubeCol>().childXiaLuo = false;
                 Vector3 v3 = item.transform.position;
                 // Snaps the height to a whole unit, for example 3.47 to 3, so it matches the layer

@@ -29,7 +29,7 @@ public class CubeTipsCol : MonoBehaviour {
 
                 if (Physics.Raycast(new Vector3(cubeFlys[i].transform.position.x, cubeFlys[0].transform.position.y, cubeFlys[i].transform.position.z), Vector3.down, out hit, 15))
                 {
-                    transform.GetChild(i).gameObject.transform.position = hit.point + new Vector3(0, .15f, 0);
+                    transform.GetChild(i).position = hit.point + new Vector3(0, .15f, 0);
                     transform.GetChild(i).gameObject.SetActive(true);
                     // Within 0.9 of the surface the marker hides, and within 0.3 the shared fall
                     // speed drops to 2 for a soft landing.
