@@ -2,7 +2,6 @@ using EvriDor.Modules;
 using StackingUp.Modules;
 using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 
 /// <summary>The BuildingBlock scene as the editor sets it up, its prefabs, and the static state its scripts keep.</summary>
 public class BlockScene : GameTest
@@ -125,12 +124,6 @@ public class BlockScene : GameTest
             c.GetComponent<Rigidbody>().isKinematic = true;
         }
         return c;
-    }
-
-    protected static void RunUntil(System.Func<bool> done, float max = 10)
-    {
-        for (float t = 0; t < max && !done(); t += 1 / 60f) EngineHost.Frame();
-        Assert.True(done());
     }
 
     protected static GameObject[] Flying() => GameObject.FindGameObjectsWithTag("CubeFly");

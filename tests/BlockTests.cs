@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using EvriDor.Managers;
 using lygame;
@@ -123,7 +122,7 @@ public class BlockTests : BlockScene
             Assert.Equal("历史最高分 " + DataManager.Instance.GameData.maxScore, Txt("txtHigHestScore"));
             if (scene == "BuildingBlock")
             {
-                Assert.Contains("\"maxScore\":" + score, File.ReadAllText(Application.persistentDataPath + "/GameData.json"));
+                Assert.Contains("\"maxScore\":" + score, Saved);
                 var rows = overPanel.GetComponent<BlockGameOverPanelCol>().rankRowItems.Select(r => r.GetComponent<EvriDor.Modules.RankListItem>()).ToArray();
                 Assert.Equal(new[] { "1", DataManager.Instance.UserInfo.user_name, score + "" }, new[] { rows[0].numRank.text, rows[0].userName.text, rows[0].userScore.text });
                 Assert.Equal(new[] { "RankItem_Empty0", "RankItem_Empty1" }, rows.Skip(1).Select(r => r.name));
@@ -188,7 +187,7 @@ public class BlockTests : BlockScene
         GameObject[] group = Flying();
         Assert.InRange(group.Length, 3, 4);
         Assert.Single(group.Select(c => c.GetComponent<CubeCol>().ID).Distinct());
-        Assert.Contains("\"isFirstBlock\":false", File.ReadAllText(Application.persistentDataPath + "/GameData.json"));
+        Assert.Contains("\"isFirstBlock\":false", Saved);
         NoScriptErrors();
     }
 }

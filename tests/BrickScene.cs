@@ -12,7 +12,6 @@ public abstract class BrickScene : GameTest
 {
     protected Transform imgPos, child1, child2, finger, finger2;
     protected Text tips, passTips;
-    protected string SavePath => Application.persistentDataPath + "/GameData.json";
 
     protected BrickScene()
     {

@@ -30,7 +30,7 @@ public class BrickTests : BrickScene
         EngineHost.Frame();
         Assert.Equal("与目标图形一致,恭喜过关!", passTips.text);
         Assert.False(DataManager.Instance.GameData.isFirstPlay);
-        Assert.Contains("\"isFirstPlay\":false", File.ReadAllText(SavePath));
+        Assert.Contains("\"isFirstPlay\":false", Saved);
         EngineHost.Run(1.9f);
         Assert.Equal("GuideScence", EngineHost.ActiveScene);
         EngineHost.Run(0.2f);
@@ -146,7 +146,7 @@ public class BrickTests : BrickScene
         Assert.Equal(4, data.skinUnlockDict.Count);
         data.lv = 7;
         DataManager.SaveByJson();
-        Assert.Equal(7, JsonMapper.ToObject<Data>(File.ReadAllText(SavePath)).lv);
+        Assert.Equal(7, JsonMapper.ToObject<Data>(Saved).lv);
 
         EngineHost.KeyDown(KeyCode.Escape);
         EngineHost.Frame();
@@ -159,7 +159,7 @@ public class BrickTests : BrickScene
     {
         File.WriteAllText(SavePath, "{\"musicVolume\":0.5,\"isFirstPlay\":false,\"lv\":3,\"skinUnlockDict\":{\"Default\":true,\"Woven\":true}}");
         BehindCheck();
-        Data data = JsonMapper.ToObject<Data>(File.ReadAllText(SavePath));
+        Data data = JsonMapper.ToObject<Data>(Saved);
         foreach (Data d in new[] { DataManager.Instance.GameData, data })
         {
             Assert.Equal(0.5, d.musicVolume);

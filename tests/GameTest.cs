@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using EvriDor.Managers;
 using lygame;
@@ -28,19 +29,23 @@ public abstract class GameTest
         return loader;
     }
 
-    protected static T Add<T>(string name, Transform parent = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
-    }
+    protected static T Add<T>(string name, Transform parent = null) where T : Component => Child(name, parent).AddComponent<T>();
 
-    protected static GameObject Child(string name, Transform parent = null)
+    protected static GameObject Child(string name, Transform parent = null, params Type[] types)
     {
-        GameObject go = new GameObject(name);
+        GameObject go = new GameObject(name, types);
         go.transform.SetParent(parent, false);
         return go;
     }
+
+    protected static void RunUntil(Func<bool> done, float max = 10)
+    {
+        for (float t = 0; t < max && !done(); t += 1 / 60f) EngineHost.Frame();
+        Assert.True(done());
+    }
+
+    protected static string SavePath => Application.persistentDataPath + "/GameData.json";
+    protected static string Saved => File.ReadAllText(SavePath);
 
     protected static void NoScriptErrors() => Assert.Empty(EngineHost.Errors);
 }

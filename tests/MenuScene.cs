@@ -36,9 +36,7 @@ public abstract class MenuScene : GameTest
 
     protected GameObject C(string name, Transform parent, params Type[] types)
     {
-        GameObject go = new GameObject(name, types);
-        go.transform.SetParent(parent, false);
-        return objs[name] = go;
+        return objs[name] = Child(name, parent, types);
     }
 
     static RankListItem Row(GameObject go)

@@ -1,4 +1,3 @@
-using System.IO;
 using EvriDor.Managers;
 using EvriDor.Modules;
 using lygame;
@@ -190,7 +189,7 @@ public class MenuTests : MenuScene
         EngineHost.Click(Skin(2).GetComponent<Button>());
         Assert.Equal(Skin(2), O("imgChoose").transform.parent);
         Assert.Equal("Soccer", GameData.currentSkinID);
-        Assert.Contains("\"currentSkinID\":\"Soccer\"", File.ReadAllText(Application.persistentDataPath + "/GameData.json"));
+        Assert.Contains("\"currentSkinID\":\"Soccer\"", Saved);
         NoScriptErrors();
     }
 
@@ -251,7 +250,7 @@ public class MenuTests : MenuScene
         Assert.Equal("更新成功", SdkHost.Toasts[^1]);
         user = LyGameRank.getSelfInfo("swjm");
         Assert.Equal(("Tom", 1, "1"), (user.user_name, user.sex, user.head_id));
-        Assert.Contains("\"musicVolume\":0.25", File.ReadAllText(Application.persistentDataPath + "/GameData.json"));
+        Assert.Contains("\"musicVolume\":0.25", Saved);
         NoScriptErrors();
     }
 

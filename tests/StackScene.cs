@@ -11,7 +11,7 @@ public abstract class StackScene : GameTest
     protected StackMainUI ui;
     protected StackGameController game;
     protected Transform camHolder;
-    protected Button resumeBtn, pauseRestartBtn, pauseMenuBtn, overRestartBtn, reviveBtn, giveUpBtn;
+    protected Button resumeBtn, pauseRestartBtn, pauseMenuBtn, overRestartBtn, reviveBtn;
 
     protected StackScene(int bestScore = 0)
     {
@@ -59,7 +59,7 @@ public abstract class StackScene : GameTest
         ui.gameOverUI.highestScoreText = Add<Text>("HighestScore", ui.gameOverUI.transform);
         ui.reviveUI = Panel<ReviveUI>("ReviveUI", t);
         ui.reviveUI.reviveButton = reviveBtn = Add<Button>("Revive", ui.reviveUI.transform);
-        ui.reviveUI.giveUpButton = giveUpBtn = Add<Button>("GiveUp", ui.reviveUI.transform);
+        ui.reviveUI.giveUpButton = Add<Button>("GiveUp", ui.reviveUI.transform);
         ui.reviveUI.prizeText = Add<Text>("Prize", ui.reviveUI.transform);
 
         camHolder = Add<CameraController>("CameraHolder").transform;

@@ -1,4 +1,3 @@
-using System.IO;
 using EvriDor;
 using EvriDor.Managers;
 using lygame;
@@ -11,7 +10,6 @@ using static EvriDor.Managers.GameController;
 public class StackTests : StackScene
 {
     Text Popup => ui.levelUI.transform.GetChild(ui.levelUI.transform.childCount - 1).GetComponent<Text>();
-    static string Saved => File.ReadAllText(Application.persistentDataPath + "/GameData.json");
 
     [Fact]
     public void ARoundStacksPerfectSlabsScoresFollowsWithTheCameraAndUnlocksASkin()
@@ -89,7 +87,7 @@ public class StackTests : StackScene
     {
         DataSetter.Instance.isAutoControl = true;
         var times = new System.Collections.Generic.Dictionary<int, float>();
-        while (Holder.childCount - 2 < 335)
+        for (int frame = 0; frame < 100000 && Holder.childCount - 2 < 335; frame++)
         {
             EngineHost.Frame(1f / 120);
             times[Holder.childCount - 2] = game.BaseMoveTime;
@@ -140,7 +138,7 @@ public class StackTests : StackScene
         EngineHost.Frame();
         EngineHost.LoadScene("StackingUp");
         EngineHost.Run(2.1f);
-        while (Slab.position.x > 0) EngineHost.Frame();
+        RunUntil(() => Slab.position.x <= 0);
         TapAt(0);
         TapAt(3.9f);
         Assert.Equal(2, StackGameController.Instance.GetCurrentScore());
