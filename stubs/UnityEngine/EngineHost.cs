@@ -18,8 +18,8 @@ namespace UnityEngine
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Pending> invokes = new List<Pending>();
         static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -127,7 +127,7 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) Frame(dt);
         }
 
-        /// <summary>Runs frames until the given (scaled or unscaled when time stands still) seconds have passed.</summary>
+        /// <summary>Runs frames for the given seconds of host time (dt each, whatever Time.timeScale).</summary>
         public static void Run(float seconds, float dt = 1f / 60f)
         {
             for (float t = 0; t < seconds - 1e-4f; t += dt) Frame(dt);

@@ -81,7 +81,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -90,7 +89,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public static class Physics
@@ -119,7 +117,7 @@ namespace UnityEngine
                 {
                     best = t;
                     hit = true;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t };
+                    hitInfo = new RaycastHit { collider = c, point = origin + dir * t };
                 }
             }
             return hit;
@@ -209,9 +207,8 @@ namespace UnityEngine
             triggering.Clear(); triggering.UnionWith(nowTriggering);
             foreach (var (message, a, b) in enters)
             {
-                bool collision = message == "OnCollisionEnter";
-                if (!Object.IsDead(a) && !Object.IsDead(b)) EngineHost.SendToObject(a.gameObject, message, collision ? new Collision { collider = b } : (object)b);
-                if (!Object.IsDead(a) && !Object.IsDead(b)) EngineHost.SendToObject(b.gameObject, message, collision ? new Collision { collider = a } : (object)a);
+                Tell(message, a, b);
+                Tell(message, b, a);
             }
             foreach (var (ia, ib) in exits)
             {
@@ -220,6 +217,11 @@ namespace UnityEngine
                 EngineHost.SendToObject(a.gameObject, "OnTriggerExit", b);
                 EngineHost.SendToObject(b.gameObject, "OnTriggerExit", a);
             }
+        }
+
+        static void Tell(string message, Collider to, Collider other)
+        {
+            if (!Object.IsDead(to) && !Object.IsDead(other)) EngineHost.SendToObject(to.gameObject, message, message == "OnCollisionEnter" ? new Collision { collider = other } : (object)other);
         }
     }
 }

@@ -12,14 +12,12 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
-        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1; deltaTime = time = 0; frameCount = 0; }
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
@@ -36,7 +34,6 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -113,9 +110,9 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void DeleteAll() => values.Clear();
     }
@@ -125,7 +122,6 @@ namespace UnityEngine
         /// <summary>Folder of the project's placeholder art, copied next to the built program.</summary>
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type type)
         {
@@ -137,7 +133,7 @@ namespace UnityEngine
         {
             string prefix = path.TrimEnd('/') + "/";
             return EngineHost.assets.Where(a => a.Key.StartsWith(prefix) && a.Value is T).Select(a => (T)a.Value)
-                .Concat(FromFiles(prefix + "x", typeof(T)).Cast<T>()).OrderBy(a => a.name, StringComparer.Ordinal).ToArray();
+                .Concat(FromFiles(prefix, typeof(T)).Cast<T>()).OrderBy(a => a.name, StringComparer.Ordinal).ToArray();
         }
 
         static IEnumerable<Object> FromFiles(string path, Type type)
@@ -151,7 +147,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public Color backgroundColor = Color.black;
         public static Camera current { get; internal set; }
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
